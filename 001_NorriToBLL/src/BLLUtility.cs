@@ -1,0 +1,24 @@
+namespace NorriTo.BLL
+{
+    public static class BLLUtility
+    {
+        /// <summary>
+        /// Left-pads str with instand until it reaches size. For example, ("42", 4) gives "0042". A
+        /// longer string comes back unchanged.
+        /// </summary>
+        public static string Format(string str, int size, string instand = "0")
+        {
+            string s = str;
+
+            // 获取左移的数
+            int moveCount = size - s.Length;
+
+            for (int i = 0; i < moveCount; ++i)
+            {
+                s = instand + s;
+            }
+
+            return s;
+        }
+    }
+}
