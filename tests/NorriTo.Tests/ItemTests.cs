@@ -27,6 +27,7 @@ namespace NorriTo.Tests
             Assert.Equal(12.50m, rice.UnitPrice);
             Assert.Equal(14.50m, rice.ListPrice);
             Assert.Equal("food", rice.ShopType);
+            Assert.Equal("描述", rice.Descn);
             Assert.True(rice.Status);
 
             Assert.Contains(bll.GetItemsByType(31), i => i.Id == rice.Id);

@@ -64,5 +64,13 @@ namespace NorriTo.Tests
             Assert.Null(bll.GetOrder(999999));
             Assert.Empty(bll.GetOrderByUserId(999999));
         }
+
+        [Fact]
+        public void SqlTheDatabaseRejectsReachesTheCallerAsSqlException()
+        {
+            Order bll = new Order();
+            Assert.Throws<System.Data.SqlClient.SqlException>(() => bll.GetOrdersBySQL("SELECT * FROM NoSuchTable"));
+            Assert.Empty(bll.GetOrderByUserId(999998));
+        }
     }
 }
