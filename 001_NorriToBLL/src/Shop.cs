@@ -59,9 +59,8 @@ namespace NorriTo.BLL
                 return new List<ShopInfo>();
 
             // 获取搜索字符列表
-            string[] seaches = text.Split();
-            // Split() with no arguments splits on whitespace, so a run of spaces yields empty
-            // entries, which are passed on.
+            string[] seaches = text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            // Split on whitespace, leaving out the empty entries that a run of spaces makes.
             return dal.GetShopsBySearch(areaId, seaches);
 
         }

@@ -65,6 +65,8 @@ namespace NorriTo.Tests
             // The same number of keywords reuses the cached parameters on the second search.
             Assert.Equal(2, bll.GetShopsBySearch(502, "拉面 小面").Count);
             Assert.Equal("重庆小面", bll.GetShopsBySearch(502, "重庆 火锅").Single().Name);
+            // A trailing space must not add an empty keyword, which would match every shop.
+            Assert.Empty(bll.GetShopsBySearch(502, "火锅 "));
             Assert.Empty(bll.GetShopsBySearch(501, "拉面"));
         }
 
