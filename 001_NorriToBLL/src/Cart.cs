@@ -198,7 +198,7 @@ namespace NorriTo.BLL
         }
 
         /// <summary>
-        /// Builds lines only for the given ids, numbered from 1 in the order the ids are listed.
+        /// Builds lines only for the given ids that are in the cart, numbered from 1 in the order the ids are listed.
         /// </summary>
         public IList<LineItemInfo> GetOrderLineItems(int[] itemId)
         {
@@ -208,8 +208,9 @@ namespace NorriTo.BLL
 
             foreach (var id in itemId)
             {
-                // 获取指定的图书
-                cartItems.TryGetValue(id, out itemInfo);
+                // 获取指定的图书；不在购物车中的Id跳过
+                if (cartItems.TryGetValue(id, out itemInfo) == false)
+                    continue;
 
                 // 添加记录
                 tempItems.Add(new LineItemInfo

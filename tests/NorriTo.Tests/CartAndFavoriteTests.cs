@@ -33,6 +33,8 @@ namespace NorriTo.Tests
             LineItemInfo only = cart.GetOrderLineItems(new[] { 2 }).Single();
             Assert.Equal(1, only.LineNum);
             Assert.Equal("奶茶", only.Name);
+            // An id that is not in the cart gets no line.
+            Assert.Equal(new[] { "1:2" }, cart.GetOrderLineItems(new[] { 9, 2 }).Select(l => l.LineNum + ":" + l.ItemId));
 
             cart.SetQuantity(2, 4);
             Assert.Equal(4, cart.GetQuantity(2));
