@@ -85,12 +85,12 @@ namespace NorriTo.SQLServerDAL
         /// <returns></returns>
         public IList<AdvertisementInfo> GetAdvertisements(int count = 0, bool ignoreEnable = true)
         {
-            // The unfiltered query is the default. It is used as is when count is 0 or negative,
-            // and it then ignores ignoreEnable.
+            // The unfiltered query is the default. It is used as is when count is 0 or negative
+            // and ignoreEnable is true.
             string sql = SQL_SELECT_ADVERTISEMENTS;
             IList<AdvertisementInfo> adverts = new List<AdvertisementInfo>();
-            // Only a positive count adds TOP and the Enable filter. For example, count = 5 with
-            // ignoreEnable = false returns at most 5 enabled ads, sorted by priority.
+            // Only a positive count adds TOP. For example, count = 5 with ignoreEnable = false
+            // returns at most 5 enabled ads, sorted by priority.
             if (count > 0)
             {
                 // Enable is compared with the string 'true', which SQL Server converts to bit 1
@@ -113,6 +113,8 @@ namespace NorriTo.SQLServerDAL
                     return adverts;
                 }
             }
+            // With no count, ignoreEnable = false still keeps only the enabled ads.
+            if (!ignoreEnable) { sql = "SELECT AdId,ShopId,ShopName,ShopType,Detail,Image,Priority,CreateTime,EndTime,Enable FROM Advertisement WHERE Enable= 'true' Order BY priority desc,createTime desc"; }
             using (SqlDataReader reader = SqlHelper.ExecuteReader(SqlHelper.ConnectionStringInventoryDistributedTransaction, CommandType.Text, sql))
             {
                 AdvertisementInfo advert;
@@ -164,7 +166,8 @@ namespace NorriTo.SQLServerDAL
                 return adverts;
             }
             // Reached only when count <= 0. This path returns all of the shop's ads, disabled ones
-            // included, whatever ignoreEnable says.
+            // included unless ignoreEnable is false.
+            if (!ignoreEnable) { sql = "SELECT AdId,ShopId,ShopName,ShopType,Detail,Image,Priority,CreateTime,EndTime,Enable FROM Advertisement WHERE ShopId=@ShopId and Enable='true' Order BY priority desc,createTime desc"; }
             using (SqlDataReader reader = SqlHelper.ExecuteReader(SqlHelper.ConnectionStringInventoryDistributedTransaction, CommandType.Text, sql, parameters))
             {
                 AdvertisementInfo advert;

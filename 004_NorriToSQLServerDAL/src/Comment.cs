@@ -210,12 +210,13 @@ namespace NorriTo.SQLServerDAL
             prms[0].Value = shopId;
             prms[1].Value =  "shop";
             using (SqlDataReader reader = SqlHelper.ExecuteReader(SqlHelper.ConnectionStringInventoryDistributedTransaction, CommandType.Text,
-                "Select AVG(ShipTime) as avgtime from Comment Where ItemId = @ItemId and CommentType = @commentType and Enable = 'true';", prms))
+                "Select AVG(CAST(ShipTime AS float)) as avgtime from Comment Where ItemId = @ItemId and CommentType = @commentType and Enable = 'true';", prms))
             {
                 if (reader.Read())
                 {
-                    // With no enabled shop reviews AVG returns NULL and the average is reported as
-                    // 0.
+                    // ShipTime is an int column, so it is cast to float to keep the fraction of the
+                    // average. With no enabled shop reviews AVG returns NULL and the average is
+                    // reported as 0.
                     avg = reader.IsDBNull(0) ? 0 : float.Parse(reader[0].ToString());
                 }
             }

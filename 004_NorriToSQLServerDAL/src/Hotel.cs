@@ -180,9 +180,9 @@ namespace NorriTo.SQLServerDAL
                 args[0].Value = hotelInfo.BossId;
 
                 // The new HotelId is read back by BossId on the same connection and transaction,
-                // so the uncommitted insert is visible here. If the owner already has a hotel, the
-                // first row returned may be an older hotel, and the images would attach to it.
-                SqlCommand cmd = new SqlCommand(SQL_SELECT_HOTEL_BY_BOSSID, conn, tran);
+                // so the uncommitted insert is visible here. The newest id comes first, so an
+                // owner's older hotel is not taken for the new one.
+                SqlCommand cmd = new SqlCommand(SQL_SELECT_HOTEL_BY_BOSSID + " ORDER BY HotelId DESC", conn, tran);
                 cmd.Parameters.AddRange(args.ToArray());
                 int hotelId = -1;
                 using (SqlDataReader dr = cmd.ExecuteReader())
@@ -192,8 +192,7 @@ namespace NorriTo.SQLServerDAL
                         tran.Rollback();
                         return 0;
                     }
-                    // Only the first row is used, and the query has no ORDER BY, so which row
-                    // comes first is up to the server.
+                    // Only the first row, the newest hotel of this owner, is used.
                     dr.Read();                
                     try
                     {

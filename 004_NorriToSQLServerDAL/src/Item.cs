@@ -168,6 +168,9 @@ namespace NorriTo.SQLServerDAL
             IList<Model.ItemInfo> items = new List<Model.ItemInfo>();
 
             int chunks = keywords.Length;
+            // No keyword matches no product.
+            if (chunks == 0)
+                return items;
 
             StringBuilder builder = new StringBuilder(SQL_SELECT_PRODUCTS_BY_SEARCH1);
 
@@ -364,7 +367,7 @@ namespace NorriTo.SQLServerDAL
                         {
                             // The one parameter array is reused for every insert, and only its
                             // values change on each pass.
-                            sqlDetail[0].Value = itemImage.Id;
+                            sqlDetail[0].Value = item.Id;
                             sqlDetail[1].Value = i++;
                             sqlDetail[2].Value = itemImage.ImageUrl;
                             sqlDetail[3].Value = itemImage.Descn;
@@ -379,10 +382,10 @@ namespace NorriTo.SQLServerDAL
                 }
                 catch
                 {
-                    // Any failure undoes both the update and the picture changes. The return value
-                    // is the count from the last statement that succeeded before the failure.
+                    // Any failure undoes both the update and the picture changes, and 0 is
+                    // returned, since nothing was changed.
                     sqlTran.Rollback();
-                    return pic;
+                    return 0;
                 }
             }
             return pic;

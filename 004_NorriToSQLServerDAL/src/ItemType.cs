@@ -118,7 +118,7 @@ namespace NorriTo.SQLServerDAL
         int IItemType.ChangeType(ItemTypeInfo type)
         {
             SqlParameter[] parms = { new SqlParameter(PARM_TYPEID, SqlDbType.Int) ,
-            new SqlParameter(PARM_NAME,SqlDbType.VarChar),
+            new SqlParameter(PARM_NAME,SqlDbType.NVarChar),
             new SqlParameter(PARM_TYPE_BELONGS,SqlDbType.NVarChar)};
 
             parms[0].Value = type.TypeId;

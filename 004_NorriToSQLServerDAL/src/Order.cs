@@ -365,7 +365,7 @@ namespace NorriTo.SQLServerDAL
             IList<OrderInfo> orders = new List<OrderInfo>();
 
             string firsttime = orderdate.ToString("yyyy-MM-dd ") + "00:00:00";
-            string lasttime = orderdate.ToString("yyyy-MM-dd ") + "23:59:59";
+            string lasttime = orderdate.ToString("yyyy-MM-dd ") + "23:59:59.997";
 
             DateTime first = DateTime.Parse(firsttime);
             DateTime last = DateTime.Parse(lasttime);
@@ -392,7 +392,8 @@ namespace NorriTo.SQLServerDAL
 
                         OrderInfo info = GetOrderInfo(dr, items);
 
-                        orders.Add(info);
+                        if (info != null)
+                            orders.Add(info);
                     }
                     catch
                     { }

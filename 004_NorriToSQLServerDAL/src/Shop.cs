@@ -280,8 +280,8 @@ namespace NorriTo.SQLServerDAL
                 parms.Add(new SqlParameter(PARM_NAME, SqlDbType.NVarChar, 80) { Value = shop.Name });
                 // The new row is still uncommitted, so its ShopId can only be read on this same
                 // connection and transaction. It is looked up by Phone and Name, and when several
-                // rows match, the first row returned is used.
-                string sql = "SELECT [ShopId] FROM  [dbo].[Shop] WHERE Phone = @Phone AND Name = @Name";
+                // rows match, the newest (highest ShopId) is used.
+                string sql = "SELECT [ShopId] FROM  [dbo].[Shop] WHERE Phone = @Phone AND Name = @Name ORDER BY ShopId DESC";
                 SqlCommand command = new SqlCommand(sql, connection, sqlTransaction);
                 command.Parameters.AddRange(parms.ToArray());
                 int shopId = -1;

@@ -116,7 +116,7 @@ namespace NorriTo.SQLServerDAL
         {
             SqlParameter[] parms = { new SqlParameter(PARM_TYPEID, SqlDbType.Int) ,
             new SqlParameter(PARM_NAME,SqlDbType.NVarChar),
-            new SqlParameter(PARM_FLAG_NAME,SqlDbType.VarChar)};
+            new SqlParameter(PARM_FLAG_NAME,SqlDbType.NVarChar)};
 
             parms[0].Value = type.Id;
             parms[1].Value = type.TypeName;

@@ -15,6 +15,8 @@ namespace SqlServerStandIn
         private static readonly Regex StringPlus = new Regex(@"(?<='\s*)\+|\+(?=\s*')");
         private static readonly Regex Top = new Regex(@"\btop\s*(?:\(\s*(@\w+|\d+)\s*\)|(\d+))\s*", RegexOptions.IgnoreCase);
         private static readonly Regex Parameter = new Regex(@"(?<!@)@\w+");
+        // AVG keeps its argument's type, as in SQL Server: the average of ints is an int.
+        private static readonly Regex Avg = new Regex(@"\bAVG\s*\(((?:[^()]|\([^()]*\))*)\)", RegexOptions.IgnoreCase);
 
         /// <summary>
         /// The schema script: IDENTITY primary keys become SQLite's autoincrement keys.
@@ -34,6 +36,7 @@ namespace SqlServerStandIn
             sql = SchemaPrefix.Replace(sql, "");
             sql = BitTrue.Replace(sql, "= 1");
             sql = StringPlus.Replace(sql, "||");
+            sql = Avg.Replace(sql, "(SUM($1) / COUNT($1))");
             List<string> statements = new List<string>();
             StringBuilder current = new StringBuilder();
             bool quoted = false;

@@ -37,9 +37,11 @@ namespace NorriTo.Tests
             Assert.Equal(new[] { 9, 5, 3 }, bll.GetAdvertisements().Select(a => a.Priority));
             Assert.Equal(new[] { 9, 5 }, bll.GetAdvertisements(2).Select(a => a.Priority));
             Assert.Equal(new[] { 5, 3 }, bll.GetAdvertisements(5, false).Select(a => a.Priority));
+            Assert.Equal(new[] { 5, 3 }, bll.GetAdvertisements(0, false).Select(a => a.Priority));
             Assert.Equal(2, bll.GetAdvertisementsByShop(701).Count);
             Assert.Single(bll.GetAdvertisementsByShop(701, 1));
             Assert.Empty(bll.GetAdvertisementsByShop(702, 5, false));
+            Assert.Empty(bll.GetAdvertisementsByShop(702, 0, false));
             Assert.Equal(new[] { 9, 5 }, bll.GetAdvertisementsByPriority(4, 9).Select(a => a.Priority));
             Assert.Equal(new[] { 9 }, bll.GetAdvertisementsByPriority(4, 9, 1).Select(a => a.Priority));
             Assert.Equal(new[] { 5 }, bll.GetAdvertisementsByPriority(4, 9, -1, false).Select(a => a.Priority));

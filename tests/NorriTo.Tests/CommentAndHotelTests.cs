@@ -26,6 +26,10 @@ namespace NorriTo.Tests
             Assert.Equal(3f, bll.GetAvgScore(801, "item"));
             Assert.Equal(0f, bll.GetAvgScore(802, "item"));
             Assert.Equal(30f, bll.GetShopShipTime(901));
+            // Whole ship times of 1 and 2 average 1.5.
+            bll.InsertComment(new CommentInfo(0, 902, "孙八", 5f, "很快", t, true, 1, "shop", 0, 0));
+            bll.InsertComment(new CommentInfo(0, 902, "周九", 4f, "不慢", t, true, 2, "shop", 0, 0));
+            Assert.Equal(1.5f, bll.GetShopShipTime(902));
 
             int id = comments[0].Id;
             Assert.Equal(1, bll.UpComment(id));
@@ -60,6 +64,11 @@ namespace NorriTo.Tests
             Assert.Equal(1, bll.DisableHotel(hotel.HotelId, true));
             Assert.False(bll.GetHotel(hotel.HotelId).Enable);
             Assert.Null(bll.GetHotel(999999));
+            // A second hotel of the same owner gets its own images.
+            Assert.Equal(1, bll.AddHotel(new HotelInfo(0, 1002, "汉庭", "经济型", "face.jpg", "020-2", "五山路", true, 9101, 113.3f, 23.1f,
+                new List<string> { "h4.jpg" })));
+            Assert.Equal(new[] { "h4.jpg" }, bll.GetHotelByAreaId(1002).Single().Images);
+            Assert.Equal(new[] { "h3.jpg" }, bll.GetHotel(hotel.HotelId).Images);
             Assert.Equal(0, bll.ChangeHotelInfo(new HotelInfo(999999, 1, "无", "", "", "", "", true, 1, 0f, 0f, new List<string>())));
         }
     }

@@ -51,7 +51,8 @@ namespace NorriTo.Tests
             Assert.Equal(13m, changed.UnitPrice);
             Assert.Equal(new[] { "1:x.jpg", "2:y.jpg" }, changed.ImageList.Select(i => i.RowNum + ":" + i.ImageUrl).OrderBy(s => s));
 
-            item.ImageList = new List<ItemImageInfo> { new ItemImageInfo(item.Id, 1, "z.jpg", "新") };
+            // A new picture is stored under the item whatever id it carries.
+            item.ImageList = new List<ItemImageInfo> { new ItemImageInfo(0, 1, "z.jpg", "新") };
             bll.ChangeItem(item);
             Assert.Equal("z.jpg", bll.GetItem(item.Id).ImageList.Single().ImageUrl);
 
@@ -61,6 +62,12 @@ namespace NorriTo.Tests
             ItemInfo kept = bll.GetItem(item.Id);
             Assert.Equal("红烧牛肉面", kept.Name);
             Assert.Equal("z.jpg", kept.ImageList.Single().ImageUrl);
+
+            // A picture that can't be stored undoes the whole change, and 0 says so.
+            item.ImageList = new List<ItemImageInfo> { new ItemImageInfo(item.Id, 1, "w.jpg", null) };
+            item.Name = "牛肉拉面";
+            Assert.Equal(0, bll.ChangeItem(item));
+            Assert.Equal("红烧牛肉面", bll.GetItem(item.Id).Name);
         }
 
         [Fact]

@@ -44,6 +44,11 @@ namespace NorriTo.Tests
             Assert.False(bll.GetShop(shopId).Enable);
             Assert.Equal(1, bll.DisabledShop(shopId, false));
             Assert.True(bll.GetShop(shopId).Enable);
+
+            // A new shop with the name and phone of an existing one gets its own schools.
+            Assert.Equal(1, bll.AddShop(NewShop(503, "沙县", "13800000001", 9004, 7, new List<int> { 31 })));
+            Assert.Equal(new[] { 31 }, bll.GetShopByBossId(9004).Schools);
+            Assert.Equal(new[] { 13 }, bll.GetShop(shopId).Schools);
         }
 
         [Fact]

@@ -20,9 +20,10 @@ namespace NorriTo.Tests
             Assert.Equal("food", bll.GetItemType(type.TypeId).TypeBelongs);
             Assert.Equal(new[] { "盖饭" }, bll.GetTypesByBelongs("food").Select(t => t.Name));
 
-            Assert.Equal(1, bll.ChangeType(new ItemTypeInfo(type.TypeId, "炒饭", "rice")));
+            // A name with characters outside the database code page is kept whole.
+            Assert.Equal(1, bll.ChangeType(new ItemTypeInfo(type.TypeId, "冷面 냉면", "rice")));
             ItemTypeInfo changed = bll.GetItemType(type.TypeId);
-            Assert.Equal("炒饭", changed.Name);
+            Assert.Equal("冷面 냉면", changed.Name);
             Assert.Equal("rice", changed.TypeBelongs);
 
             Assert.Equal(1, bll.DeleteType(type.TypeId));
