@@ -21,8 +21,9 @@ namespace NorriTo.Tests
             Assert.Contains(bll.GetAllTypeByFlag("food"), t => t.Id == added.Id);
             Assert.DoesNotContain(bll.GetAllTypeByFlag("food"), t => t.TypeName == "Hotel");
 
-            Assert.Equal(1, bll.ChangeType(new ShopTypeInfo(added.Id, "小吃", "snack")));
-            Assert.Equal("snack", bll.GetShopType(added.Id).FlagName);
+            // A flag name with characters outside the database code page is kept whole.
+            Assert.Equal(1, bll.ChangeType(new ShopTypeInfo(added.Id, "小吃", "小吃 한식")));
+            Assert.Equal("小吃 한식", bll.GetShopType(added.Id).FlagName);
 
             Assert.Equal(1, bll.DeleteType(added.Id));
             Assert.Null(bll.GetShopType(added.Id));
