@@ -57,8 +57,8 @@ namespace NorriTo.BLL
                 if (flag == true)
                 {
                     // A new favourite starts with the flag false and the current local time.
-                    FavoriteInfo cartItemInfo = new FavoriteInfo(itemId, info.Name, false, DateTime.Now);
-                    favoriteItems.Add(itemId, cartItemInfo);
+                    FavoriteInfo favoriteInfo = new FavoriteInfo(itemId, info.Name, false, DateTime.Now);
+                    favoriteItems.Add(itemId, favoriteInfo);
                 }
                 else
                 {

@@ -20,15 +20,13 @@ namespace NorriTo.BLL
         {
             // LongCode is the shop id padded to 4, the order date as yyyyMMdd, then the order id
             // padded to 8. For example, shop 12 and order 345 give 0012, the date, then 00000345.
-            // Longer ids are not cut.
-            string str = String.Format("{0}{1}{2}",
+            // Longer ids are not cut. It is set before the insert so the code is stored with the
+            // order.
+            order.LongCode = String.Format("{0}{1}{2}",
                 BLLUtility.Format(order.ShopId.ToString(), 4, "0"),
                 order.OrderTime.ToString("yyyyMMdd"),
                 BLLUtility.Format(order.OrderId.ToString(), 8, "0")
                 );
-
-            // Set before the insert so the code is stored with the order.
-            order.LongCode = str;
             return dal.Insert(order);
         }
 

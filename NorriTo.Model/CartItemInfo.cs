@@ -43,7 +43,7 @@ namespace NorriTo.Model
         {
             get
             {
-                return ((decimal)quantity) * unitCost;
+                return quantity * unitCost;
             }
         }
 

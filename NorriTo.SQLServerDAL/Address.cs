@@ -141,7 +141,7 @@ namespace NorriTo.SQLServerDAL
             parameters[2].Value = area.ParentId;
 
             // The result is the affected-row count from the insert: 1 when a row was added.
-            return (int)SqlHelper.ExecuteNonQuery(SqlHelper.ConnectionStringProfile, CommandType.Text, SQL_INSERT_ADDRESS, parameters);
+            return SqlHelper.ExecuteNonQuery(SqlHelper.ConnectionStringProfile, CommandType.Text, SQL_INSERT_ADDRESS, parameters);
         }
 
         /// <summary>

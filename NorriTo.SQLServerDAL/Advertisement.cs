@@ -216,7 +216,7 @@ namespace NorriTo.SQLServerDAL
             parameters[8].Value = advert.ShopTypeId;
             parameters[9].Value = advert.EndDatetime;
             // Returns the affected-row count: 1 when the ad was added.
-            return (int)SqlHelper.ExecuteNonQuery(SqlHelper.ConnectionStringInventoryDistributedTransaction, CommandType.Text, SQL_INSERT_ADVERTISEMENT, parameters);
+            return SqlHelper.ExecuteNonQuery(SqlHelper.ConnectionStringInventoryDistributedTransaction, CommandType.Text, SQL_INSERT_ADVERTISEMENT, parameters);
         }
 
         /// <summary>

@@ -142,9 +142,6 @@ namespace NorriTo.SQLServerDAL
             {
                 while (reader.Read())
                 {
-                    // flag is read but never used; column 1 is still read with GetInt32 below, so
-                    // a null itemId would throw there.
-                    int flag = reader.IsDBNull(1) ? -1 : reader.GetInt32(1);
                     // Column order must match the select list in SQL_SELECT_COMMENT_BY_Type;
                     // reordering the query without updating these ordinals breaks the mapping.
                     CommentInfo comment = new CommentInfo(

@@ -103,13 +103,11 @@ namespace NorriTo.SQLServerDAL
                         // SQL_SELECT_HOTEL_BY_HOTELID. Reordering that query breaks this
                         // constructor call. Longitude and Latitude come back as SQL float (double)
                         // and are narrowed to float here.
-                        HotelInfo hotelInfo = new HotelInfo(dr.GetInt32(0),
+                        return new HotelInfo(dr.GetInt32(0),
                             dr.GetInt32(1), dr.GetString(2), dr.GetString(3),
                             dr.GetString(4), dr.GetString(5), dr.GetString(6),
                             dr.GetBoolean(7), dr.GetInt32(8), (float)dr.GetDouble(9), (float)dr.GetDouble(10),
                             this.GetImagesByHotelId(dr.GetInt32(0)));
-
-                        return hotelInfo;
                     }
                     catch
                     {
@@ -128,7 +126,7 @@ namespace NorriTo.SQLServerDAL
         /// </summary>
         public int AddHotel(HotelInfo hotelInfo)
         {
-            using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SQL_Inventory_ConnString"].ToString().Trim() as string))
+            using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SQL_Inventory_ConnString"].ToString().Trim()))
             {
                 try
                 {
@@ -138,7 +136,7 @@ namespace NorriTo.SQLServerDAL
                 {
                     // Returning here happens before BeginTransaction, so there is nothing to roll
                     // back.
-                    return 0; ;
+                    return 0;
                 }
 
                 SqlTransaction tran = conn.BeginTransaction();
@@ -237,7 +235,7 @@ namespace NorriTo.SQLServerDAL
         /// </summary>
         public int ChangeHotelInfo(HotelInfo hotelInfo)
         {
-            using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SQL_Inventory_ConnString"].ToString().Trim() as string))
+            using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SQL_Inventory_ConnString"].ToString().Trim()))
             {
                 try
                 {

@@ -61,9 +61,7 @@ namespace NorriTo.SQLServerDAL
                 sdr.Read();
                 try
                 {
-                    ItemTypeInfo type = new ItemTypeInfo(typeId, sdr.GetString(0), sdr.GetString(1));
-
-                    return type;
+                    return new ItemTypeInfo(typeId, sdr.GetString(0), sdr.GetString(1));
                 }
                 catch
                 {

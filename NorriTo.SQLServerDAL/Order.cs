@@ -321,9 +321,7 @@ namespace NorriTo.SQLServerDAL
 
                 try
                 {
-                    OrderInfo info = GetOrderInfo(dr, items);
-
-                    return info;
+                    return GetOrderInfo(dr, items);
                 }
                 catch
                 { return null; }
@@ -349,10 +347,8 @@ namespace NorriTo.SQLServerDAL
                 Value = status
             });
 
-            int result = SqlHelper.ExecuteNonQuery(SqlHelper.ConnectionStringOrderDistributedTransaction,
+            return SqlHelper.ExecuteNonQuery(SqlHelper.ConnectionStringOrderDistributedTransaction,
                 CommandType.Text, SQL_UPDATE_STATUS_BY_OrderId, parameters.ToArray());
-
-            return result;
         }
 
         /// <summary>
@@ -449,11 +445,9 @@ namespace NorriTo.SQLServerDAL
         {
             try
             {
-                LineItemInfo info = new LineItemInfo(int.Parse(dr["OrderId"].ToString().Trim()), int.Parse(dr["LineNum"].ToString().Trim()),
+                return new LineItemInfo(int.Parse(dr["OrderId"].ToString().Trim()), int.Parse(dr["LineNum"].ToString().Trim()),
                         int.Parse(dr["ItemId"].ToString().Trim()), dr["Name"].ToString().Trim(), int.Parse(dr["Quantity"].ToString().Trim()),
                         decimal.Parse(dr["UnitPrice"].ToString().Trim()));
-
-                return info;
             }
             catch
             {

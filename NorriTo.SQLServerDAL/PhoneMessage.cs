@@ -44,10 +44,8 @@ namespace NorriTo.SQLServerDAL
                 {
                     try
                     {
-                        PhoneNumberConfirmInfo info = new PhoneNumberConfirmInfo(dr.GetInt32(0),
+                        return new PhoneNumberConfirmInfo(dr.GetInt32(0),
                             dr.GetInt32(1), dr.GetString(2), dr.GetString(3), dr.GetDateTime(4));
-
-                        return info;
                     }
                     catch
                     { return null; }

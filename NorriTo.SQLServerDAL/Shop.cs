@@ -113,7 +113,6 @@ namespace NorriTo.SQLServerDAL
             {
                 parameters = new SqlParameter[keywordCount + 1];
                 parameters[0] = new SqlParameter(PARM_SHOP_AREAID, SqlDbType.Int);
-                SqlParameter parmShopId = new SqlParameter(PARM_SHOPID, SqlDbType.VarChar);
 
                 for (int i = 1; i < keywordCount + 1; i++)
                 {
@@ -137,8 +136,8 @@ namespace NorriTo.SQLServerDAL
                     while (dataReader.Read())
                     {
                         ShopInfo shop = new ShopInfo(
-                            (int)dataReader.GetInt32(0),
-                            (int)dataReader.GetInt32(1),
+                            dataReader.GetInt32(0),
+                            dataReader.GetInt32(1),
                             dataReader.GetString(2),
                             dataReader.GetString(3),
                             dataReader.GetString(4),
@@ -175,9 +174,7 @@ namespace NorriTo.SQLServerDAL
             SqlParameter[] parameters = { new SqlParameter(PARM_SHOPID, SqlDbType.Int) };
             parameters[0].Value = shopId;
 
-            SqlDataReader dataReader;
-
-            using (dataReader = SqlHelper.ExecuteReader(SqlHelper.ConnectionStringInventoryDistributedTransaction, CommandType.Text, SQL_SEARCH_BY_SHOPID, parameters))
+            using (SqlDataReader dataReader = SqlHelper.ExecuteReader(SqlHelper.ConnectionStringInventoryDistributedTransaction, CommandType.Text, SQL_SEARCH_BY_SHOPID, parameters))
             {
                 // An unknown shopId gives null rather than an exception.
                 if (!dataReader.HasRows)
@@ -188,9 +185,9 @@ namespace NorriTo.SQLServerDAL
                 // Only the first row is used, since ShopId identifies a single shop.
                 while (dataReader.Read())
                 {
-                    ShopInfo shop = new ShopInfo(
-                        (int)dataReader.GetInt32(0),
-                        (int)dataReader.GetInt32(1),
+                    return new ShopInfo(
+                        dataReader.GetInt32(0),
+                        dataReader.GetInt32(1),
                         dataReader.GetString(2),
                         dataReader.GetString(3),
                         dataReader.GetString(4),
@@ -198,7 +195,7 @@ namespace NorriTo.SQLServerDAL
                         dataReader.GetString(6),
                         dataReader.GetBoolean(7),
                         dataReader.GetInt32(8),
-                        (int)dataReader.GetInt32(9),
+                        dataReader.GetInt32(9),
                         (float)dataReader.GetDouble(10),
                         (float)dataReader.GetDouble(11),
                         GetSchoolsByShopId(dataReader.GetInt32(0)),
@@ -206,7 +203,6 @@ namespace NorriTo.SQLServerDAL
                         dataReader.GetString(12),
                         dataReader.GetString(13)
                         );
-                    return shop;
                 }
             }
             return null;
@@ -490,8 +486,8 @@ namespace NorriTo.SQLServerDAL
                 while (dataReader.Read())
                 {
                     ShopInfo shop = new ShopInfo(
-                        (int)dataReader.GetInt32(0),
-                        (int)dataReader.GetInt32(1),
+                        dataReader.GetInt32(0),
+                        dataReader.GetInt32(1),
                         dataReader.GetString(2),
                         dataReader.GetString(3),
                         dataReader.GetString(4),
@@ -534,8 +530,8 @@ namespace NorriTo.SQLServerDAL
                 while (dataReader.Read())
                 {
                     ShopInfo shop = new ShopInfo(
-                        (int)dataReader.GetInt32(0),
-                        (int)dataReader.GetInt32(1),
+                        dataReader.GetInt32(0),
+                        dataReader.GetInt32(1),
                         dataReader.GetString(2),
                         dataReader.GetString(3),
                         dataReader.GetString(4),
@@ -581,8 +577,8 @@ namespace NorriTo.SQLServerDAL
                 while (dataReader.Read())
                 {
                     ShopInfo shop = new ShopInfo(
-                        (int)dataReader.GetInt32(0),
-                        (int)dataReader.GetInt32(1),
+                        dataReader.GetInt32(0),
+                        dataReader.GetInt32(1),
                         dataReader.GetString(2),
                         dataReader.GetString(3),
                         dataReader.GetString(4),
@@ -722,8 +718,8 @@ namespace NorriTo.SQLServerDAL
                 if (dataReader.Read())
                 {
                             shop = new ShopInfo(
-                                       (int)dataReader.GetInt32(0),
-                                       (int)dataReader.GetInt32(1),
+                                       dataReader.GetInt32(0),
+                                       dataReader.GetInt32(1),
                                        dataReader.GetString(2),
                                        dataReader.GetString(3),
                                        dataReader.GetString(4),

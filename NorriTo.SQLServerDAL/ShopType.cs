@@ -56,9 +56,7 @@ namespace NorriTo.SQLServerDAL
                 // result, the same as "not found".
                 try
                 {
-                    ShopTypeInfo type = new ShopTypeInfo(typeId, sdr.GetString(0), sdr.GetString(1));
-
-                    return type;
+                    return new ShopTypeInfo(typeId, sdr.GetString(0), sdr.GetString(1));
                 }
                 catch
                 {

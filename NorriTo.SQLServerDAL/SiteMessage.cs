@@ -84,9 +84,7 @@ namespace NorriTo.SQLServerDAL
                     DateTime createTime = Convert.ToDateTime(sdr["CreateTime"]);
                     int status = Convert.ToInt32(sdr["Status"]);
 
-                    SiteMessageInfo info = new SiteMessageInfo(id, userId, userName, messageContent, createTime, status);
-
-                    return info;
+                    return new SiteMessageInfo(id, userId, userName, messageContent, createTime, status);
                 }
             }
             return null;
