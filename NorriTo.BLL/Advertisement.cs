@@ -20,11 +20,11 @@ namespace NorriTo.BLL
         /// <summary>
         /// 获取广告
         /// </summary>
-        /// <param name="addrId">广告id</param>
+        /// <param name="advertId">广告id</param>
         /// <returns>广告实体类</returns>
-        public AdvertisementInfo GetAdvertisement(int addrId)
+        public AdvertisementInfo GetAdvertisement(int advertId)
         {
-            return dal.GetAdvertisement(addrId);
+            return dal.GetAdvertisement(advertId);
         }
         /// <summary>
         /// 获取广告

@@ -59,9 +59,9 @@ namespace NorriTo.BLL
                 return new List<ShopInfo>();
 
             // 获取搜索字符列表
-            string[] seaches = text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            string[] keywords = text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             // Split on whitespace, leaving out the empty entries that a run of spaces makes.
-            return dal.GetShopsBySearch(areaId, seaches);
+            return dal.GetShopsBySearch(areaId, keywords);
 
         }
         /// <summary>

@@ -26,82 +26,82 @@ namespace NorriTo.DALFactory
 
         public static IAddress CreateAddress()
         {
-            string ClassNamespace = path + ".Address";
+            string FullClassName = path + ".Address";
             // CreateInstance returns null when no such type exists, and the cast then passes the
             // null on to the caller. A type that does not implement the interface throws
             // InvalidCastException. A missing setting makes Assembly.Load throw.
-            object objType = Assembly.Load(path).CreateInstance(ClassNamespace);
+            object objType = Assembly.Load(path).CreateInstance(FullClassName);
             return (IAddress)objType;
         }
 
         public static IItem CreateItem()
         {
-            string ClassNamespace = path + ".Item";
-            object objType = Assembly.Load(path).CreateInstance(ClassNamespace);
+            string FullClassName = path + ".Item";
+            object objType = Assembly.Load(path).CreateInstance(FullClassName);
             return (IItem)objType;
         }
 
         public static IOrder CreateOrder()
         {
             // Uses orderPath, not path, so both names come from the OrdersDAL setting.
-            string ClassNamespace = orderPath + ".Order";
-            object objType = Assembly.Load(orderPath).CreateInstance(ClassNamespace);
+            string FullClassName = orderPath + ".Order";
+            object objType = Assembly.Load(orderPath).CreateInstance(FullClassName);
             return (IOrder)objType;
         }
 
         public static IShop CreateShop()
         {
-            string ClassNamespace = path + ".Shop";
-            object objType = Assembly.Load(path).CreateInstance(ClassNamespace);
+            string FullClassName = path + ".Shop";
+            object objType = Assembly.Load(path).CreateInstance(FullClassName);
             return (IShop)objType;
         }
 
         public static IAdvertisement CreateAdvertisement()
         {
-            string ClassNamespace = path + ".Advertisement";
-            object objType = Assembly.Load(path).CreateInstance(ClassNamespace);
+            string FullClassName = path + ".Advertisement";
+            object objType = Assembly.Load(path).CreateInstance(FullClassName);
             return (IAdvertisement)objType;
         }
 
         public static IComment CreateComment()
         {
-            string ClassNamespace = path + ".Comment";
-            object objType = Assembly.Load(path).CreateInstance(ClassNamespace);
+            string FullClassName = path + ".Comment";
+            object objType = Assembly.Load(path).CreateInstance(FullClassName);
             return (IComment)objType;
         }
 
         public static IItemType CreateItemType()
         {
-            string ClassNamespace = path + ".ItemType";
-            object objType = Assembly.Load(path).CreateInstance(ClassNamespace);
+            string FullClassName = path + ".ItemType";
+            object objType = Assembly.Load(path).CreateInstance(FullClassName);
             return (IItemType)objType;
         }
 
         public static IShopType CreateShopType()
         {
-            string ClassNamespace = path + ".ShopType";
-            object objType = Assembly.Load(path).CreateInstance(ClassNamespace);
+            string FullClassName = path + ".ShopType";
+            object objType = Assembly.Load(path).CreateInstance(FullClassName);
             return (IShopType)objType;
         }
 
         public static IHotel CreateHotel()
         {
-            string ClassNamespace = path + ".Hotel";
-            object objType = Assembly.Load(path).CreateInstance(ClassNamespace);
+            string FullClassName = path + ".Hotel";
+            object objType = Assembly.Load(path).CreateInstance(FullClassName);
             return (IHotel)objType;
         }
 
         public static IPhoneMessage CreatePhoneMessage()
         {
-            string ClassNamespace = path + ".PhoneMessage";
-            object objType = Assembly.Load(path).CreateInstance(ClassNamespace);
+            string FullClassName = path + ".PhoneMessage";
+            object objType = Assembly.Load(path).CreateInstance(FullClassName);
             return (IPhoneMessage)objType;
         }
 
         public static ISiteMessage CreateSiteMessage()
         {
-            string ClassNamespace = path + ".SiteMessage";
-            object objType = Assembly.Load(path).CreateInstance(ClassNamespace);
+            string FullClassName = path + ".SiteMessage";
+            object objType = Assembly.Load(path).CreateInstance(FullClassName);
             return (ISiteMessage)objType;
         }
     }

@@ -33,7 +33,7 @@ namespace NorriTo.SQLServerDAL
         /// Ads are never deleted here. This statement only sets the Enable flag, so a disabled ad
         /// stays in the table.
         /// </summary>
-        private const string SQL_DELETE_ADVERTISEMENT = "UPDATE Advertisement SET Enable=@Enable WHERE AdId=@Id";
+        private const string SQL_DISABLE_ADVERTISEMENT = "UPDATE Advertisement SET Enable=@Enable WHERE AdId=@Id";
 
         #endregion
 
@@ -271,7 +271,7 @@ namespace NorriTo.SQLServerDAL
             // Enable = 0, and disable = false re-enables the ad.
             parameters[1].Value = !disable;
             // Returns the affected-row count. A value of 0 means no ad had that id.
-            return SqlHelper.ExecuteNonQuery(SqlHelper.ConnectionStringInventoryDistributedTransaction, CommandType.Text, SQL_DELETE_ADVERTISEMENT, parameters);
+            return SqlHelper.ExecuteNonQuery(SqlHelper.ConnectionStringInventoryDistributedTransaction, CommandType.Text, SQL_DISABLE_ADVERTISEMENT, parameters);
         }
 
         /// <summary>
@@ -289,8 +289,8 @@ namespace NorriTo.SQLServerDAL
             string top = "top(@count) ";
             // Both priority bounds are inclusive. For example, min 3 and max 5 matches priorities
             // 3, 4 and 5. If min is greater than max, no rows match.
-            string en1 = "AdId,ShopId,ShopName,ShopType,Detail,Image,Priority,CreateTime,EndTime,Enable FROM Advertisement WHERE priority >= @minPriority and priority <=@maxPriority ";
-            string en2 = "and Enable = 'true' ";
+            string columnsAndFilter = "AdId,ShopId,ShopName,ShopType,Detail,Image,Priority,CreateTime,EndTime,Enable FROM Advertisement WHERE priority >= @minPriority and priority <=@maxPriority ";
+            string enabledOnly = "and Enable = 'true' ";
             string order = "Order BY priority desc,createTime desc";
 
             // The fragments must be joined in this order: SELECT, optional TOP, column list and
@@ -308,12 +308,12 @@ namespace NorriTo.SQLServerDAL
                 parms.Add(new SqlParameter("@count", SqlDbType.Int) { Value = count });
                 sql += top;
             }
-            sql += en1;
+            sql += columnsAndFilter;
             // The Enable filter is appended after the WHERE clause with AND, so it has to come
             // before ORDER BY.
             if (!ignoreEnable)
             {
-                sql += en2;
+                sql += enabledOnly;
             }
             sql += order;
             using (SqlDataReader reader = SqlHelper.ExecuteReader(SqlHelper.ConnectionStringInventoryDistributedTransaction, CommandType.Text, sql, parms.ToArray()))
@@ -342,8 +342,8 @@ namespace NorriTo.SQLServerDAL
             string top = "top(@count) ";
             // This is the same priority range as the method above, further narrowed to a single
             // ShopType value.
-            string en1 = "AdId,ShopId,ShopName,ShopType,Detail,Image,Priority,CreateTime,EndTime,Enable FROM Advertisement WHERE priority >= @minPriority and priority <=@maxPriority and ShopType = @shopType ";
-            string en2 = "and Enable = 'true' ";
+            string columnsAndFilter = "AdId,ShopId,ShopName,ShopType,Detail,Image,Priority,CreateTime,EndTime,Enable FROM Advertisement WHERE priority >= @minPriority and priority <=@maxPriority and ShopType = @shopType ";
+            string enabledOnly = "and Enable = 'true' ";
             string order = "Order BY priority desc,createTime desc";
 
             string sql = "SELECT ";
@@ -359,10 +359,10 @@ namespace NorriTo.SQLServerDAL
                 parms.Add(new SqlParameter("@count", SqlDbType.Int) { Value = count });
                 sql += top;
             }
-            sql += en1;
+            sql += columnsAndFilter;
             if (!ignoreEnable)
             {
-                sql += en2;
+                sql += enabledOnly;
             }
             sql += order;
             using (SqlDataReader reader = SqlHelper.ExecuteReader(SqlHelper.ConnectionStringInventoryDistributedTransaction, CommandType.Text, sql, parms.ToArray()))

@@ -25,10 +25,10 @@ namespace NorriTo.SQLServerDAL
         private const string SQL_INSERT_COMMENT = "insert into comment(ItemId,Username,Score,Comment,Time,Enable,shipTime,commentType,good,bad) " +
             "values( @itemId, @username,@score,@comment,  @datetime, @enable,@shipTime,@commentType,@good,@bad)";
         /// <summary>
-        /// Despite the name, this never deletes a row; it only flips the enable bit, so hidden
+        /// This never deletes a row; it only flips the enable bit, so hidden
         /// reviews can be restored later.
         /// </summary>
-        private const string SQL_DELETE_COMMENTBYCOMMENTID = "update comment set enable=@enable where id=@id";
+        private const string SQL_DISABLE_COMMENTBYCOMMENTID = "update comment set enable=@enable where id=@id";
         #endregion
 
         #region private const Param String
@@ -125,7 +125,7 @@ namespace NorriTo.SQLServerDAL
             return SqlHelper.ExecuteNonQuery(
             SqlHelper.ConnectionStringInventoryDistributedTransaction,
             CommandType.Text,
-            SQL_DELETE_COMMENTBYCOMMENTID,
+            SQL_DISABLE_COMMENTBYCOMMENTID,
             prms);
         }
         public IList<CommentInfo> GetCommentsByType(int itemId, string typeName)

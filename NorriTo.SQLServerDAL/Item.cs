@@ -301,7 +301,7 @@ namespace NorriTo.SQLServerDAL
         /// </summary>
         public int ChangeItem(Model.ItemInfo item)
         {
-            int pic = 0;
+            int result = 0;
             using (SqlConnection conn = new SqlConnection(DBUtility.SqlHelper.ConnectionStringInventoryDistributedTransaction))
             {
                 conn.Open();
@@ -338,7 +338,7 @@ namespace NorriTo.SQLServerDAL
                 {
                     // A result of zero means no row had this item id. Rolling back here leaves the
                     // picture table untouched.
-                    if ((pic = DBUtility.SqlHelper.ExecuteNonQuery(sqlTran, CommandType.Text,
+                    if ((result = DBUtility.SqlHelper.ExecuteNonQuery(sqlTran, CommandType.Text,
                         "UPDATE item set shopid = @ShopId,listprice=@ListPrice,unitcost=@UnitCost,supplier=@Supplier,status=@Status,name=@Name,typeid=@TypeId,image=@Image,Descn=@Descn,ShopType=@shopType,hot=@hot where itemid=@ItemId",
                         sqlMaster)) == 0)
                     {
@@ -353,7 +353,7 @@ namespace NorriTo.SQLServerDAL
                         parm.Value = item.Id;
                         // All existing pictures are deleted before the inserts, so the stored
                         // gallery ends up exactly as the list, not merged with it.
-                        pic = DBUtility.SqlHelper.ExecuteNonQuery(sqlTran, CommandType.Text, "DELETE FROM ItemImage Where ItemId = @ItemId", parm);
+                        result = DBUtility.SqlHelper.ExecuteNonQuery(sqlTran, CommandType.Text, "DELETE FROM ItemImage Where ItemId = @ItemId", parm);
                         SqlParameter[] sqlDetail = {
                                                     new SqlParameter(PARM_ITEMID, SqlDbType.Int), 
                                                     new SqlParameter(PARM_ROWNUM, SqlDbType.Int), 
@@ -372,7 +372,7 @@ namespace NorriTo.SQLServerDAL
                             sqlDetail[2].Value = itemImage.ImageUrl;
                             sqlDetail[3].Value = itemImage.Descn;
                             //执行插入从表语句
-                            pic = DBUtility.SqlHelper.ExecuteNonQuery(sqlTran, CommandType.Text, "Insert into ItemImage(ItemId,RowNum,ImageUrl,Descn) values(@ItemId,@RowNum,@Image,@Descn);", sqlDetail);
+                            result = DBUtility.SqlHelper.ExecuteNonQuery(sqlTran, CommandType.Text, "Insert into ItemImage(ItemId,RowNum,ImageUrl,Descn) values(@ItemId,@RowNum,@Image,@Descn);", sqlDetail);
                         }
                     }
                     // On success the method returns the count from the last statement that ran.
@@ -388,7 +388,7 @@ namespace NorriTo.SQLServerDAL
                     return 0;
                 }
             }
-            return pic;
+            return result;
         }
 
         /// <summary>

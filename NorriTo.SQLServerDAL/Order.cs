@@ -29,7 +29,7 @@ namespace NorriTo.SQLServerDAL
         /// <summary>
         /// 查询订单信息SQL语句
         /// </summary>
-        private const string SQL_SELECR_BY_UserId_OrderTime = "SELECT [OrderId] ,[UserId] ,[ShopId] ,[OrderTime] ,[ReceiverName] ,[ShipAddr1] ,[ShipAddr2] " +
+        private const string SQL_SELECT_BY_UserId_OrderTime = "SELECT [OrderId] ,[UserId] ,[ShopId] ,[OrderTime] ,[ReceiverName] ,[ShipAddr1] ,[ShipAddr2] " +
                                                         ",[TotalPrice] ,[AuthorizationNumber] ,[Status] ,[Phone],[LongCode] FROM [Orders] WHERE UserId = @UserId AND OrderTime = @OrderTime";
         /// <summary>
         /// 根据OrderId查询定单信息SQL
@@ -63,7 +63,7 @@ namespace NorriTo.SQLServerDAL
                                                         ",[TotalPrice] ,[AuthorizationNumber] ,[Status] ,[Phone],[LongCode] FROM [Orders] WHERE shopId = @ShopId Order by OrderTime desc";
         #endregion
 
-        #region paramter name
+        #region parameter name
 
         /// <summary>
         /// 同上

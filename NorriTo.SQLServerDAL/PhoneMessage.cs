@@ -15,30 +15,30 @@ namespace NorriTo.SQLServerDAL
         {
             string sql = "INSERT INTO PhoneMessage(UserID,PhoneNumber,ReturnKey,CreateOn) VALUES(@UserID,@PhoneNumber,@Key,@CreateOn)";
 
-            SqlParameter[] paramter = new SqlParameter[]{
+            SqlParameter[] parameters = new SqlParameter[]{
                 new SqlParameter("@UserID",SqlDbType.Int),
                 new SqlParameter("@PhoneNumber",SqlDbType.NVarChar),
                 new SqlParameter("@Key",SqlDbType.NVarChar),
                 new SqlParameter("@CreateOn",SqlDbType.DateTime)};
 
-            paramter[0].Value = info.UserID;
-            paramter[1].Value = info.PhoneNumber;
-            paramter[2].Value = info.ReturnKey;
-            paramter[3].Value = DateTime.Now;
+            parameters[0].Value = info.UserID;
+            parameters[1].Value = info.PhoneNumber;
+            parameters[2].Value = info.ReturnKey;
+            parameters[3].Value = DateTime.Now;
 
-            return SqlHelper.ExecuteNonQuery(SqlHelper.ConnectionStringProfile, CommandType.Text, sql, paramter);
+            return SqlHelper.ExecuteNonQuery(SqlHelper.ConnectionStringProfile, CommandType.Text, sql, parameters);
         }
 
         public PhoneNumberConfirmInfo Get(int userID)
         {
             string sql = "SELECT TOP 1 * FROM PhoneMessage WHERE UserID = @userID ORDER BY CreateOn DESC";
 
-            SqlParameter[] paramter = new SqlParameter[]{
+            SqlParameter[] parameters = new SqlParameter[]{
                 new SqlParameter("@userID",SqlDbType.Int),};
 
-            paramter[0].Value = userID;
+            parameters[0].Value = userID;
 
-            using (SqlDataReader dr = SqlHelper.ExecuteReader(SqlHelper.ConnectionStringProfile, CommandType.Text, sql, paramter))
+            using (SqlDataReader dr = SqlHelper.ExecuteReader(SqlHelper.ConnectionStringProfile, CommandType.Text, sql, parameters))
             {
                 if (dr.Read())
                 {
