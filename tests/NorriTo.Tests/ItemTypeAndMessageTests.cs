@@ -8,7 +8,7 @@ using Xunit;
 namespace NorriTo.Tests
 {
     [Collection("Database")]
-    public class SmallJobsTests
+    public class ItemTypeAndMessageTests
     {
         [Fact]
         public void AddChangeReadAndDeleteItemTypes()
