@@ -344,7 +344,7 @@ namespace NorriTo.SQLServerDAL
                     {
                         sqlTran.Rollback();
                         return 0;
-                    };
+                    }
                     // Pictures are replaced only when the new list is non-empty. An empty list
                     // keeps the pictures already stored.
                     if (item.ImageList.Count > 0)
